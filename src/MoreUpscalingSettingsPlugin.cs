@@ -42,7 +42,7 @@ public class MoreUpscalingSettingsPlugin : BaseUnityPlugin
         UpscalingRoutinePatch.Finished = applier.Apply;
         VideoSettingsPatches.Controller = new TunerController(state, config, applier);
 
-        Harmony.CreateAndPatchAll(typeof(MoreUpscalingSettingsPlugin).Assembly, Guid);
+        new Harmony(Guid).PatchAll(typeof(MoreUpscalingSettingsPlugin).Assembly);
 
         Logger.LogInfo("Ready");
     }
