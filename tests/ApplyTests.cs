@@ -70,15 +70,18 @@ public class ApplyTests
         UpscalingRoutinePatch.Finished = () => runs++;
         try
         {
-            Drain(GraphicsOptionsManager.Instance.SetUpscalingProperties(false));
+            StandInGame.Graphics.UpscalingEnabled = false;
+            StandInGame.ApplyGraphicsOptions();
             Assert.Equal(0, runs);
 
-            Drain(GraphicsOptionsManager.Instance.SetUpscalingProperties(true));
+            StandInGame.Graphics.UpscalingEnabled = true;
+            StandInGame.ApplyGraphicsOptions();
             Assert.Equal(1, runs);
         }
         finally
         {
             UpscalingRoutinePatch.Finished = finished;
+            StandInGame.Graphics.UpscalingEnabled = true;
         }
     }
 
@@ -113,12 +116,5 @@ public class ApplyTests
         UpscalingRoutinePatch.Finished();
         Assert.Equal(1f, _fsr3.ScaleFactor);
         _fsr3.enabled = true;
-    }
-
-    private static void Drain(System.Collections.Generic.IEnumerator<float> routine)
-    {
-        while (routine.MoveNext())
-        {
-        }
     }
 }

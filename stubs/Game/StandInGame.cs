@@ -45,8 +45,7 @@ public static class StandInGame
     public static void OpenDisplaySettings()
     {
         VideoSettings.HookUIElementsEvents();
-        VideoSettings.PopulateUIElements(GameOptionsCollectionManager.Instance.GameOptions);
-        foreach (var category in VideoSettings.Categories) category.FilterOptions();
+        ShowOptions();
         Panel._OnEnable();
     }
 
@@ -70,9 +69,15 @@ public static class StandInGame
     public static void ChangeUpscaleElsewhere(int upscale)
     {
         Graphics.upscale = upscale;
+        ShowOptions();
+        ApplyGraphicsOptions();
+    }
+
+    /// <summary>The Video settings show the stored options, and each category the options that apply.</summary>
+    internal static void ShowOptions()
+    {
         VideoSettings.PopulateUIElements(GameOptionsCollectionManager.Instance.GameOptions);
         foreach (var category in VideoSettings.Categories) category.FilterOptions();
-        ApplyGraphicsOptions();
     }
 
     private static void BuildPanel()

@@ -54,8 +54,7 @@ namespace HoldfastGame
             ReadOptions(ref graphics);
             gameOptions.GraphicsOptions = graphics;
 
-            PopulateUIElements(gameOptions);
-            foreach (var category in Categories) category.FilterOptions();
+            StandInGame.ShowOptions();
             StandInGame.ApplyGraphicsOptions();
         }
     }
