@@ -3,7 +3,7 @@
  * their labels in step with the running upscaler. TryBuild uses the upscaling row as the anchor
  * and the FPS limiter row as the template, then splices the new rows in after the anchor, both in
  * the scene hierarchy and in the category's option array. After that, Configure sets ranges and
- * callbacks, Show pushes a state's values in, and HideUnless disables the rows.
+ * callbacks, Show pushes a state's values in, and HideUnless disables or enables the rows.
  */
 using System;
 using System.Collections.Generic;
@@ -87,19 +87,13 @@ internal sealed class TunerRows
     }
 
     /// <summary>
-    /// Disables both rows unless they apply to the current settings.
+    /// Disables both rows unless they apply to the current settings, and enables them again when they do.
     /// </summary>
     public void HideUnless(bool isRelevant)
     {
-        // A true argument leaves the rows as they are; nothing here re-enables them.
-        if (isRelevant)
-        {
-            return;
-        }
-
         foreach (var option in Rows)
         {
-            option.SetEnabled(false);
+            option.SetEnabled(isRelevant);
         }
     }
 

@@ -63,11 +63,10 @@ namespace HoldfastGame
     {
         public HarperSettingsOption[] Options { get; set; }
 
-        /// <summary>Shows the options that apply: here, every one.</summary>
+        /// <summary>Shows and hides the game's own options by its rules; the stand-in has none, so every row stays as it is.</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void FilterOptions()
         {
-            foreach (var option in Options) option.SetEnabled(true);
         }
     }
 }
