@@ -74,8 +74,8 @@ internal sealed class TunerRows
     public void Configure(Action<int> onScaleMoved, Action<int> onSharpnessMoved)
     {
         // Render scale runs from 33 to 100 percent; sharpness runs from 0 to 100.
-        _renderScale.Configure(33, 100, onScaleMoved);
-        _sharpness.Configure(0, 100, onSharpnessMoved);
+        _renderScale.Configure(PresetCatalog.MinScalePercent, PresetCatalog.MaxScalePercent, onScaleMoved);
+        _sharpness.Configure(PresetCatalog.MinSharpness, PresetCatalog.MaxSharpness, onSharpnessMoved);
     }
 
     public void Show(TechState state, UpscaleTech tech)
