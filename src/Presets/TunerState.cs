@@ -37,9 +37,9 @@ internal sealed class TunerState
     private readonly Dictionary<UpscaleTech, TechState> _states = new();
 
     /// <summary>
-    /// The same divisor turns render scale into a fraction too: 67 percent becomes 0.67.
+    /// Turns render scale and sharpness into fractions: 67 percent becomes 0.67.
     /// </summary>
-    private const float SharpnessScale = 100f;
+    private const float PercentDivisor = 100f;
 
     public TunerState()
     {
@@ -138,8 +138,8 @@ internal sealed class TunerState
             Tech = tech,
             PluginLevel = preset.PluginLevel,
             ScaleFactor = isCustom ? PresetCatalog.FactorOf(state.ScalePercent) : preset.ScaleFactor,
-            RenderScale = state.ScalePercent / SharpnessScale,
-            Sharpness = state.Sharpness / SharpnessScale,
+            RenderScale = state.ScalePercent / PercentDivisor,
+            Sharpness = state.Sharpness / PercentDivisor,
             IsSharpening = state.Sharpness > 0,
         };
     }
