@@ -74,7 +74,7 @@ internal sealed class TunerController
     /// This is null until OnOptionsRead or OnPopulated first runs, so the first OnPopulated only
     /// records what it sees.
     /// </summary>
-    private (int Technique, int Upscale)? _lastSeen;
+    private (int Technology, int Upscale)? _lastSeen;
     private CoroutineHandle _pendingApply;
 
     public TunerController(TunerState state, TunerConfig config, UpscaleApplier applier)
@@ -117,7 +117,7 @@ internal sealed class TunerController
         // Only a real change is adopted. For example, FSR 3 moving from Balanced to Performance
         // selects the Performance preset and discards custom values.
         if (_lastSeen is { } previous &&
-            (previous.Technique != seen.upscaleTechnology || previous.Upscale != seen.upscale))
+            (previous.Technology != seen.upscaleTechnology || previous.Upscale != seen.upscale))
         {
             var tech = (UpscaleTech)options.upscaleTechnology;
             _state.Adopt(tech, (GameUpscaling)options.upscale);
